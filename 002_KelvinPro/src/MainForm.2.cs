@@ -257,7 +257,6 @@ internal partial class MainForm : Form
     {
         using var fd = new FolderBrowserDialog {
             Description = Loc.T("Choose a folder inside your cloud storage (OneDrive, Google Drive, Dropbox…)"),
-            UseDescriptionForTitle = true
         };
         // Preselecting a stale path can throw; the dialog then simply opens without a
         // preselection.

@@ -439,7 +439,7 @@ internal partial class MainForm : Form
         RebuildUi();
     }
 
-    private Button MakeButton(string text, int x)
+    private Button MakeButton(string text, int x = 0)
     {
         var b = new Button { Text = text };
         b.FlatStyle = FlatStyle.Flat;

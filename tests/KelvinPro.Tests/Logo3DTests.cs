@@ -1,0 +1,42 @@
+using System.Numerics;
+using System.Runtime.InteropServices;
+
+namespace KelvinPro.Tests;
+
+public class Logo3DTests
+{
+    [Fact]
+    public void BuildWord_is_a_three_unit_wide_solid_of_whole_triangles_with_unit_normals()
+    {
+        var word = LogoGeometry.BuildWord("KELVIN", 0.22f);
+        Assert.True(word.Length > 0 && word.Length % 3 == 0);
+        Assert.InRange(word.Max(v => v.Pos.X) - word.Min(v => v.Pos.X), 2.99f, 3.01f);
+        Assert.All(word, v => Assert.InRange(v.Normal.Length(), 0.999f, 1.001f));
+        Assert.Equal(6, LogoGeometry.BuildFloor().Length);
+    }
+
+    [Fact]
+    public void EarClip_fills_a_concave_polygon_exactly_with_n_minus_2_triangles()
+    {
+        // An L, counter-clockwise; its inner corner (1,1) lies inside the first corner's triangle.
+        var p = new List<Vector2> { new(0, 0), new(3, 0), new(3, 1), new(1, 1), new(1, 3), new(0, 3) };
+        var idx = Tessellate.EarClip(p);
+        Assert.Equal(3 * (p.Count - 2), idx.Count);
+        float sum = 0;
+        for (int i = 0; i < idx.Count; i += 3)
+        {
+            Vector2 a = p[idx[i]], b = p[idx[i + 1]], c = p[idx[i + 2]];
+            float area = ((b.X - a.X) * (c.Y - a.Y) - (b.Y - a.Y) * (c.X - a.X)) / 2;
+            Assert.True(area > 0);
+            sum += area;
+        }
+        Assert.Equal(5f, sum, 4);
+    }
+
+    [Fact]
+    public void Vertex_and_constant_buffer_layouts_match_the_shader()
+    {
+        Assert.Equal(32, Marshal.SizeOf<Vtx>());
+        Assert.Equal(272, Marshal.SizeOf<SceneCB>());
+    }
+}
