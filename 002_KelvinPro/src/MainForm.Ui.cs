@@ -88,6 +88,9 @@ internal partial class MainForm : Form
             Text = "KelvinPRO — " + page.Text, Icon = Icon, BackColor = Theme.Bg, ForeColor = Theme.Text, Font = Font,
             ClientSize = new Size(900, 600), StartPosition = FormStartPosition.Manual, Location = Cursor.Position,
         };
+        // A neighbour is selected first: Mono leaves the page area blank when the selected page goes.
+        int at = _tabs.SelectedIndex;
+        if (_tabs.TabCount > 1) _tabs.SelectedIndex = at + 1 < _tabs.TabCount ? at + 1 : at - 1;
         _tabs.TabPages.Remove(page);
         // A TabPage only lives in a TabControl, so its content moves into the window and back.
         while (page.Controls.Count > 0) win.Controls.Add(page.Controls[0]);
@@ -97,9 +100,9 @@ internal partial class MainForm : Form
             _detached.Remove(page);
             if (IsDisposed) return;
             while (win.Controls.Count > 0) page.Controls.Add(win.Controls[0]);
-            int at = 0;
-            while (at < _tabs.TabCount && (int)_tabs.TabPages[at].Tag < (int)page.Tag) at++;
-            _tabs.TabPages.Insert(at, page);
+            int home = 0;
+            while (home < _tabs.TabCount && (int)_tabs.TabPages[home].Tag < (int)page.Tag) home++;
+            _tabs.TabPages.Insert(home, page);
             _tabs.SelectedTab = page;
         };
         win.Show(this);

@@ -13,8 +13,11 @@ public class LocTests
         var en = Loc.T("bn.intro");
         try
         {
+            TestKit.Get<TabControl>(f, "_tabs").SelectedIndex = 6;
             f.TestSwitchLang(Lang.De);
-            var titles = TestKit.Get<TabControl>(f, "_tabs").TabPages.Cast<TabPage>().Select(p => p.Text).ToList();
+            var tabs = TestKit.Get<TabControl>(f, "_tabs");
+            Assert.Equal(6, tabs.SelectedIndex);
+            var titles = tabs.TabPages.Cast<TabPage>().Select(p => p.Text).ToList();
             Assert.Contains("Datenträger", titles);
             Assert.Contains("Lüfter", titles);
             var intro = TestKit.Get<Label>(f, "_bnVerdict").Text;

@@ -39,4 +39,16 @@ public class Logo3DTests
         Assert.Equal(32, Marshal.SizeOf<Vtx>());
         Assert.Equal(272, Marshal.SizeOf<SceneCB>());
     }
+
+    [Fact]
+    public void The_3D_view_tab_renders_frames_through_the_logo_renderer_while_shown()
+    {
+        using var f = TestKit.OpenForm();
+        var tabs = TestKit.Get<TabControl>(f, "_tabs");
+        tabs.SelectedIndex = 8;
+        var view = tabs.SelectedTab.Controls.OfType<LogoView>().Single();
+        for (int i = 0; i < 20; i++) { Thread.Sleep(25); Application.DoEvents(); }
+        Assert.Null(TestKit.Get<string?>(view, "_error"));
+        Assert.Equal(view.ClientSize.Width, TestKit.Get<LogoRenderer>(view, "_renderer").RenderWidth);
+    }
 }
