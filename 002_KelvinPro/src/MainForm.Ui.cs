@@ -198,16 +198,11 @@ internal partial class MainForm : Form
     /// <summary>Configured RAM speed from WMI, "" where WMI has none.</summary>
     private static string ReadRamSpeed()
     {
-        try
+        foreach (var mo in SysInfo.Wmi("SELECT ConfiguredClockSpeed FROM Win32_PhysicalMemory"))
         {
-            using var search = new System.Management.ManagementObjectSearcher("SELECT ConfiguredClockSpeed FROM Win32_PhysicalMemory");
-            foreach (var mo in search.Get())
-            {
-                int mts = Convert.ToInt32(mo["ConfiguredClockSpeed"]);
-                if (mts > 0) return mts + " MT/s";
-            }
+            try { int mts = Convert.ToInt32(mo["ConfiguredClockSpeed"]); if (mts > 0) return mts + " MT/s"; }
+            catch { }
         }
-        catch { }
         return "";
     }
 }

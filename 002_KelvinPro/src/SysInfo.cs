@@ -49,7 +49,7 @@ internal static class SysInfo
         catch { return null; }
     }
 
-    private static List<ManagementBaseObject> Wmi(string query)
+    internal static List<ManagementBaseObject> Wmi(string query)
     {
         var list = new List<ManagementBaseObject>();
         try { using var s = new ManagementObjectSearcher(query); foreach (var mo in s.Get()) list.Add(mo); }
