@@ -74,6 +74,9 @@ internal partial class MainForm : Form
         _fanBuilt = false;
         BuildUi();
         _tabs.SelectedIndex = Math.Min(Math.Max(sel, 0), _tabs.TabCount - 1);
+        // The toolbar and the bottleneck tab are built idle; a running log or check is shown again.
+        if (_logging) { _logBtn.Text = Loc.T("● Log to CSV: On"); _logBtn.ForeColor = Theme.Gpu; _logLabel.Text = Loc.F("log.to", ((FileStream)_logWriter!.BaseStream).Name); }
+        if (_bnActive) { _bnStart.Text = Loc.T("■  Stop"); _bnStart.ForeColor = Theme.Hot; _bnGame.Enabled = _bnDur.Enabled = _bnDetect.Enabled = false; }
         ResumeLayout();
         Tick(null, null);
     }
@@ -102,7 +105,12 @@ internal partial class MainForm : Form
             while (win.Controls.Count > 0) page.Controls.Add(win.Controls[0]);
             int home = 0;
             while (home < _tabs.TabCount && (int)_tabs.TabPages[home].Tag < (int)page.Tag) home++;
+            var shown = _tabs.SelectedTab;
             _tabs.TabPages.Insert(home, page);
+            // Mono shows and hides pages by index, which the insert shifts: the page shown meanwhile is
+            // hidden and the returned one selected afresh.
+            shown?.Hide();
+            _tabs.SelectedIndex = -1;
             _tabs.SelectedTab = page;
         };
         win.Show(this);

@@ -29,6 +29,7 @@ public class MainWindowTests
         tabs.SelectedIndex = 2;
         var page = tabs.SelectedTab;
         Call(f, "DetachCurrentTab");
+        var shown = tabs.SelectedTab;
         Assert.Equal(8, tabs.TabCount);
         var win = Application.OpenForms.Cast<Form>().Single(w => w.Text.EndsWith(page.Text));
         Assert.NotEmpty(win.Controls.Cast<Control>());
@@ -36,6 +37,8 @@ public class MainWindowTests
         Application.DoEvents();
         Assert.Same(page, tabs.TabPages[2]);
         Assert.NotEmpty(page.Controls.Cast<Control>());
+        Assert.True(page.Visible);
+        Assert.False(shown.Visible);
     }
 
     [Fact]
@@ -44,13 +47,15 @@ public class MainWindowTests
         using var f = TestKit.OpenForm();
         Call(f, "ToggleLogging");
         var path = TestKit.Get<StreamWriter>(f, "_logWriter").BaseStream is FileStream fs ? fs.Name : "";
+        try { f.TestSwitchLang(Lang.De); Assert.Equal("● CSV-Log: An", TestKit.Get<Button>(f, "_logBtn").Text); }
+        finally { Loc.Current = Lang.En; }
         Call(f, "Tick", null, null);
         Call(f, "Tick", null, null);
         Call(f, "ToggleLogging");
         var lines = File.ReadAllLines(path);
         File.Delete(path);
         Assert.StartsWith("Time,CPU Temp (C)", lines[0]);
-        Assert.Equal(3, lines.Length);
+        Assert.Equal(4, lines.Length); // the rebuild ticks once
         Assert.All(lines.Skip(1), l => Assert.Equal(11, l.Split(',').Length));
     }
 
