@@ -187,8 +187,8 @@ internal partial class MainForm : Form
         return val;
     }
 
-    /// <summary>Posts to the UI thread once the window handle exists; failures are swallowed.</summary>
-    private void RbInvoke(Action a) { try { if (IsHandleCreated) BeginInvoke(a); } catch { } }
+    /// <summary>The benches post to the UI thread the way the bottleneck check does.</summary>
+    private void RbInvoke(Action a) => BnInvoke(a);
 
     /// <summary>Shows the long-log analysis when the window opens and history exists.</summary>
     private void StartSummaryLoad()
