@@ -69,5 +69,43 @@ internal static class Tessellate
         return true;
     }
 
+    /// <summary>Even-odd test: whether q lies inside the closed outline p.</summary>
+    public static bool Inside(List<Vector2> p, Vector2 q)
+    {
+        bool inside = false;
+        for (int i = 0, j = p.Count - 1; i < p.Count; j = i++)
+            if ((p[i].Y > q.Y) != (p[j].Y > q.Y) && q.X < p[j].X + (p[i].X - p[j].X) * (q.Y - p[j].Y) / (p[i].Y - p[j].Y))
+                inside = !inside;
+        return inside;
+    }
+
+    /// <summary>
+    /// One polygon for EarClip from a counter-clockwise outline and its clockwise holes: each hole, right-most
+    /// first, is cut open from its right-most point to the nearest outline point that this point sees.
+    /// </summary>
+    public static List<Vector2> Bridge(List<Vector2> outline, List<List<Vector2>> holes)
+    {
+        var p = new List<Vector2>(outline);
+        foreach (var h in holes.OrderByDescending(h => h.Max(v => v.X)))
+        {
+            int m = h.IndexOf(h.OrderBy(v => v.X).Last());
+            int j = Enumerable.Range(0, p.Count).OrderBy(k => Sees(p, holes, k, h[m]) ? 0 : 1)
+                              .ThenBy(k => (p[k] - h[m]).LengthSquared()).First();
+            var cut = Enumerable.Range(0, h.Count + 1).Select(k => h[(m + k) % h.Count]).ToList();
+            cut.Add(p[j]);
+            p.InsertRange(j + 1, cut);
+        }
+        return p;
+    }
+
+    // The cut from p[k] to q leaves p[k] into the outline's inside and crosses no edge of the outline or a hole.
+    static bool Sees(List<Vector2> p, List<List<Vector2>> holes, int k, Vector2 q)
+    {
+        Vector2 a = p[(k + p.Count - 1) % p.Count], b = p[k], c = p[(k + 1) % p.Count];
+        bool inward = Cross(a, b, c) > 0 ? Cross(a, b, q) > 0 && Cross(b, c, q) > 0 : Cross(a, b, q) > 0 || Cross(b, c, q) > 0;
+        return inward && !holes.Prepend(p).Any(r => r.Where((e, i) =>
+            Cross(b, q, e) * Cross(b, q, r[(i + 1) % r.Count]) < 0 && Cross(e, r[(i + 1) % r.Count], b) * Cross(e, r[(i + 1) % r.Count], q) < 0).Any());
+    }
+
     static float Cross(Vector2 a, Vector2 b, Vector2 c) => (b.X - a.X) * (c.Y - a.Y) - (b.Y - a.Y) * (c.X - a.X);
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Numerics;
@@ -70,8 +71,10 @@ namespace KelvinPro
                 if (p.Count > 1 && (p[0] - p[p.Count - 1]).LengthSquared() < 1e-6f) p.RemoveAt(p.Count - 1);
                 // A contour with fewer than three points has no area to fill or walls to build.
                 if (p.Count < 3) continue;
-                // Side-wall normals and face winding below assume counter-clockwise outlines.
-                if (SignedArea(p) < 0)        // orient counter-clockwise
+                // Side-wall normals and face winding below assume counter-clockwise outlines and
+                // clockwise holes; as in the path's alternate fill, a hole lies inside an odd number of others.
+                bool hole = contours.Count(q => q != c && Tessellate.Inside(q, c[0])) % 2 == 1;
+                if ((SignedArea(p) < 0) != hole)        // orient outlines counter-clockwise, holes clockwise
                     p.Reverse();
                 polys.Add(p);
             }
@@ -82,14 +85,19 @@ namespace KelvinPro
             var verts = new List<Vtx>(4096);
             Vector3 nF = new Vector3(0, 0, 1), nB = new Vector3(0, 0, -1);
 
+            var holes = polys.Where(h => SignedArea(h) < 0).ToList();
             foreach (var p in polys)
             {
-                var idx = Tessellate.EarClip(p);
+                // The caps fill an outline less the holes right inside it (no other outline between);
+                // a hole gets side walls only.
+                var cap = SignedArea(p) < 0 ? new List<Vector2>() : Tessellate.Bridge(p, holes.Where(h => Tessellate.Inside(p, h[0]) &&
+                    !polys.Any(q => q != p && SignedArea(q) > 0 && Tessellate.Inside(p, q[0]) && Tessellate.Inside(q, h[0]))).ToList());
+                var idx = Tessellate.EarClip(cap);
 
                 // front (+z)
                 for (int i = 0; i < idx.Count; i += 3)
                 {
-                    var a = p[idx[i]]; var b = p[idx[i + 1]]; var c = p[idx[i + 2]];
+                    var a = cap[idx[i]]; var b = cap[idx[i + 1]]; var c = cap[idx[i + 2]];
                     verts.Add(new Vtx(new Vector3(a, zt), nF, Vector2.Zero));
                     verts.Add(new Vtx(new Vector3(b, zt), nF, Vector2.Zero));
                     verts.Add(new Vtx(new Vector3(c, zt), nF, Vector2.Zero));
@@ -97,7 +105,7 @@ namespace KelvinPro
                 // back (-z), reverse winding
                 for (int i = 0; i < idx.Count; i += 3)
                 {
-                    var a = p[idx[i]]; var b = p[idx[i + 1]]; var c = p[idx[i + 2]];
+                    var a = cap[idx[i]]; var b = cap[idx[i + 1]]; var c = cap[idx[i + 2]];
                     // Vertex order is reversed so the back face winds the other way and faces -z.
                     verts.Add(new Vtx(new Vector3(c, zb), nB, Vector2.Zero));
                     verts.Add(new Vtx(new Vector3(b, zb), nB, Vector2.Zero));
@@ -115,13 +123,13 @@ namespace KelvinPro
                     var v0 = new Vector3(a, zt); var v1 = new Vector3(b, zt);
                     var v2 = new Vector3(a, zb); var v3 = new Vector3(b, zb);
                     // Each edge becomes a quad of two triangles, top edge at the front and bottom
-                    // at the back, sharing one flat normal.
+                    // at the back, sharing one flat normal and winding about it as the caps do.
                     verts.Add(new Vtx(v0, normal, Vector2.Zero));
+                    verts.Add(new Vtx(v3, normal, Vector2.Zero));
                     verts.Add(new Vtx(v1, normal, Vector2.Zero));
-                    verts.Add(new Vtx(v3, normal, Vector2.Zero));
                     verts.Add(new Vtx(v0, normal, Vector2.Zero));
-                    verts.Add(new Vtx(v3, normal, Vector2.Zero));
                     verts.Add(new Vtx(v2, normal, Vector2.Zero));
+                    verts.Add(new Vtx(v3, normal, Vector2.Zero));
                 }
             }
             return verts.ToArray();

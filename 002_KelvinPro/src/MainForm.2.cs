@@ -26,9 +26,9 @@ internal partial class MainForm : Form
             var hw = WindowFromPoint(_tabs.PointToScreen(mid));
             var ctrl = Control.FromHandle(hw);
             var hit = hw == _tabs.Handle ? "NAV" : ctrl == null ? $"NATIVE({hw})" : $"{ctrl.GetType().Name}[{ctrl.Text}] b={ctrl.Bounds}";
-            // The selection is reset to tab 0 before every simulated click. Without it, a click on
-            // a dead tab would leave the previous selection in place and could be reported as OK.
-            _tabs.SelectedIndex = 0; // reset so every tab is clickable in turn
+            // The selection is reset to another tab (0, or 1 for tab 0) before every simulated click.
+            // Without it, a click on a dead tab would leave the previous selection in place and could be reported as OK.
+            _tabs.SelectedIndex = r.Key == 0 ? 1 : 0; // reset so every tab is clickable in turn
             // 0x201 is the left-button-down message. lParam packs client coordinates with Y in the
             // high 16 bits and X in the low 16 bits, so (x=40, y=12) becomes 0x000C0028.
             var msg = Message.Create(_tabs.Handle, 0x201, IntPtr.Zero, (IntPtr)((mid.Y << 16) | (mid.X & 0xFFFF)));

@@ -464,9 +464,9 @@ namespace KelvinPro
             _logging = false;
             if (_logBtn != null) { _logBtn.Text = Loc.T("● Log to CSV: Off"); _logBtn.ForeColor = Theme.Text; }
             if (_logLabel != null) _logLabel.Text = "";
-            // Disposing the writer is wrapped in try/catch, so a failing flush still clears the
-            // writer and logging is left off.
-            if (_logWriter != null) { try { _logWriter.Flush(); _logWriter.Dispose(); } catch { } _logWriter = null; }
+            // Flushing and disposing are wrapped in try/catch each, so a failing flush still closes
+            // the file, clears the writer and leaves logging off.
+            if (_logWriter != null) { try { _logWriter.Flush(); } catch { } try { _logWriter.Dispose(); } catch { } _logWriter = null; }
         }
         private static string Num(ISensor s)
         {

@@ -13,6 +13,30 @@ public class Logo3DTests
         Assert.InRange(word.Max(v => v.Pos.X) - word.Min(v => v.Pos.X), 2.99f, 3.01f);
         Assert.All(word, v => Assert.InRange(v.Normal.Length(), 0.999f, 1.001f));
         Assert.Equal(6, LogoGeometry.BuildFloor().Length);
+        // No triangle, cap or side wall, winds clockwise about its own normal.
+        for (int i = 0; i < word.Length; i += 3)
+            Assert.True(Vector3.Dot(Vector3.Cross(word[i + 1].Pos - word[i].Pos, word[i + 2].Pos - word[i].Pos), word[i].Normal) >= 0);
+    }
+
+    [Fact]
+    public void BuildWord_leaves_a_letters_hole_open_and_faces_its_walls_into_it()
+    {
+        var o = LogoGeometry.BuildWord("O", 0.22f);
+        var front = o.Where(v => v.Normal.Z > 0.5f).Select(v => new Vector2(v.Pos.X, v.Pos.Y)).ToList();
+        bool Solid(Vector2 q) => Enumerable.Range(0, front.Count / 3).Any(t =>
+        {
+            Vector2 a = front[3 * t], b = front[3 * t + 1], c = front[3 * t + 2];
+            float Side(Vector2 u, Vector2 w) => (w.X - u.X) * (q.Y - u.Y) - (w.Y - u.Y) * (q.X - u.X);
+            return Side(a, b) >= 0 && Side(b, c) >= 0 && Side(c, a) >= 0;
+        });
+        Assert.False(Solid(Vector2.Zero));   // the middle of the O
+        var walls = o.Where(v => Math.Abs(v.Normal.Z) < 0.5f).ToList();
+        for (int i = 0; i < walls.Count; i += 3)
+        {
+            var mid = new Vector2(walls[i].Pos.X + walls[i + 1].Pos.X + walls[i + 2].Pos.X, walls[i].Pos.Y + walls[i + 1].Pos.Y + walls[i + 2].Pos.Y) / 3;
+            var n = new Vector2(walls[i].Normal.X, walls[i].Normal.Y) * 0.01f;
+            Assert.True(Solid(mid - n) && !Solid(mid + n));
+        }
     }
 
     [Fact]
