@@ -90,8 +90,8 @@ namespace KelvinPro
             {
                 // The caps fill an outline less the holes right inside it (no other outline between);
                 // a hole gets side walls only.
-                var cap = SignedArea(p) < 0 ? new List<Vector2>() : Tessellate.Bridge(p, holes.Where(h => Tessellate.Inside(p, h[0]) &&
-                    !polys.Any(q => q != p && SignedArea(q) > 0 && Tessellate.Inside(p, q[0]) && Tessellate.Inside(q, h[0]))).ToList());
+                var cap = holes.Contains(p) ? new List<Vector2>() : Tessellate.Bridge(p, holes.Where(h => Tessellate.Inside(p, h[0]) &&
+                    !polys.Any(q => q != p && !holes.Contains(q) && Tessellate.Inside(p, q[0]) && Tessellate.Inside(q, h[0]))).ToList());
                 var idx = Tessellate.EarClip(cap);
 
                 // front (+z)
