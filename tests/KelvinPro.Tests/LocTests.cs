@@ -38,10 +38,10 @@ public class LocTests
     public void EveryKeyInSourceHasAllLanguagesAndMatchingPlaceholders()
     {
         var dir = AppDomain.CurrentDomain.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "002_KelvinPro"))) dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'))!;
+        while (!Directory.Exists(Path.Combine(dir, "KelvinPro"))) dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'))!;
         var texts = (Dictionary<string, string?[]>)typeof(Loc).GetField("Texts", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
         int calls = 0;
-        foreach (var file in Directory.GetFiles(Path.Combine(dir, "002_KelvinPro", "src"), "*.cs"))
+        foreach (var file in Directory.GetFiles(Path.Combine(dir, "KelvinPro"), "*.cs"))
         {
             var src = File.ReadAllText(file);
             foreach (Match m in Regex.Matches(src, @"Loc\.([TF])\(""([^""]*)"""))
