@@ -162,14 +162,13 @@ internal partial class MainForm : Form
                 catch { }
             }
             if (best == null) return;
-            var b = best;
             BnInvoke(() =>
             {
                 // Runs on the UI thread. Leaves the selection alone when a check has started
                 // during the sampling sleep.
                 if (_bnActive) return;
-                if (!_bnGame.Items.Contains(b)) _bnGame.Items.Add(b);
-                _bnGame.SelectedItem = b;
+                if (!_bnGame.Items.Contains(best)) _bnGame.Items.Add(best);
+                _bnGame.SelectedItem = best;
             });
         }
         catch { }

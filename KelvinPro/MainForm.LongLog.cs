@@ -29,9 +29,9 @@ internal partial class MainForm : Form
             // The selection is reset to another tab (0, or 1 for tab 0) before every simulated click.
             // Without it, a click on a dead tab would leave the previous selection in place and could be reported as OK.
             _tabs.SelectedIndex = r.Key == 0 ? 1 : 0; // reset so every tab is clickable in turn
-            // 0x201 is the left-button-down message. lParam packs client coordinates with Y in the
-            // high 16 bits and X in the low 16 bits, so (x=40, y=12) becomes 0x000C0028.
-            var msg = Message.Create(_tabs.Handle, 0x201, IntPtr.Zero, (IntPtr)((mid.Y << 16) | (mid.X & 0xFFFF)));
+            // lParam packs client coordinates with Y in the high 16 bits and X in the low 16 bits,
+            // so (x=40, y=12) becomes 0x000C0028.
+            var msg = Message.Create(_tabs.Handle, NavTabs.WM_LBUTTONDOWN, IntPtr.Zero, (IntPtr)((mid.Y << 16) | (mid.X & 0xFFFF)));
             _tabs.TestWndProc(ref msg);
             // Pumps pending messages so that any selection change queued by the click has landed
             // before SelectedIndex is read.
@@ -239,14 +239,12 @@ internal partial class MainForm : Form
         }
         foreach (var (label, path) in choices)
         {
-            // This local copy keeps each button's click handler bound to its own provider path.
-            var text = path; // capture
             var b = MakeButton("＋ " + label);
             b.AutoSize = true;
             b.Margin = new Padding(0, 0, 8, 0);
             // Quick picks always write into a "Kelvin Health Log" subfolder and skip the
             // local-folder warning, since the path comes from a detected cloud provider.
-            b.Click += (_, __) => SetDestination(System.IO.Path.Combine(text, "Kelvin Health Log"), false);
+            b.Click += (_, __) => SetDestination(System.IO.Path.Combine(path, "Kelvin Health Log"), false);
             _llQuick.Controls.Add(b);
         }
     }
@@ -316,7 +314,7 @@ internal partial class MainForm : Form
 
     private void SaveLlSettings() => HealthLog.SaveSettings(_llFolder, _llAutostart);
 
-    /// <summary>Called from RefreshStats (~1s). Folds the sample into the current 1-minute window; when the window
+    /// <summary>Called from Tick (~1s). Folds the sample into the current 1-minute window; when the window
     /// reaches 60s it is flushed to cloud disk.</summary>
     private void LongLogTick(IHardware? cpu, IHardware? gpu, IHardware? mem)
     {
@@ -340,7 +338,7 @@ internal partial class MainForm : Form
             FlushLongLog(force: false);
     }
 
-    /// <summary>Every health channel, in the same units/shape as the GPU Profile capture. null = unavailable.</summary>
+    /// <summary>Every health channel for one long-log sample. null = unavailable.</summary>
     private double?[] SampleHealth(IHardware? cpu, IHardware? gpu, IHardware? mem)
     {
         // Slot order is fixed and has to stay in step with HealthLog.Raw. A slot that stays null
@@ -356,7 +354,7 @@ internal partial class MainForm : Form
                                         ?? SensorHub.Max(cpu, SensorType.Power));
         double clk = CpuLiveMhz();
         // A clock of zero or below is treated as unavailable rather than recorded as 0 MHz.
-        v[3] = clk > 0 ? clk : (double?)null;
+        v[3] = clk > 0 ? clk : null;
         v[4] = Vany(SensorHub.Sensor(cpu, SensorType.Load, "CPU Total"));
 
         v[5] = Vpos(SensorHub.Sensor(gpu, SensorType.Temperature, "GPU Core")
@@ -380,7 +378,7 @@ internal partial class MainForm : Form
             if (used?.Value is float uV && avail?.Value is float aV)
             {
                 float total = uV + aV;
-                v[12] = total > 0 ? uV / total * 100d : (double?)null;
+                v[12] = total > 0 ? uV / total * 100d : null;
             }
         }
 
@@ -390,7 +388,7 @@ internal partial class MainForm : Form
         return v;
     }
 
-    // ----------------------------------------------------------------- RACE BENCH TAB
+    // ----------------------------------------------------------------- BENCH RESULTS
     internal void FillNetResults()
     {
         try

@@ -14,12 +14,12 @@ internal partial class MainForm : Form
     /// Any reading counts, including zero and negatives; only a missing sensor or a missing value
     /// gives null.
     /// </summary>
-    private static double? Vany(ISensor? s) => s?.Value is { } v ? (double)v : null;
+    private static double? Vany(ISensor? s) => s?.Value is { } v ? v : null;
     /// <summary>
     /// Zero and negative readings become null as well, for sensors that report 0 when they have
     /// nothing to measure.
     /// </summary>
-    private static double? Vpos(ISensor? s) => s?.Value is { } v && v > 0 ? (double)v : null;
+    private static double? Vpos(ISensor? s) => s?.Value is { } v && v > 0 ? v : null;
 
     private static double? MaxTemp(List<IHardware> hws)
     {
@@ -27,7 +27,7 @@ internal partial class MainForm : Form
         foreach (var h in hws)
         {
             var t = SensorHub.Max(h, SensorType.Temperature, null);
-            if (t?.Value is { } v && (best == null || v > best)) best = (double)v;
+            if (t?.Value is { } v && (best == null || v > best)) best = v;
         }
         // If no hardware reports a temperature above zero, the result is null rather than 0, so
         // the caller shows no reading instead of a fake 0°.
@@ -242,8 +242,8 @@ internal partial class MainForm : Form
         _ = System.Threading.Tasks.Task.Run(() =>
         {
             var result = NetBench.Run(msg =>
-                RbInvoke(new Action(() => _nbStatus.Text = msg)));
-            RbInvoke(new Action(() => FinishNetBench(result)));
+                RbInvoke(() => _nbStatus.Text = msg));
+            RbInvoke(() => FinishNetBench(result));
         });
     }
 

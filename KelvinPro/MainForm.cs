@@ -49,7 +49,7 @@ namespace KelvinPro
             Tick(null, null);
 
             _timer.Interval = 1000;
-            _timer.Tick += new EventHandler(Tick);
+            _timer.Tick += Tick;
             _timer.Start();
             // The timer is stopped before the hub closes, so no tick can read a closed hub.
             FormClosed += delegate { try { _timer.Stop(); } catch { } _hub.Close(); };
@@ -108,7 +108,7 @@ namespace KelvinPro
             _manualFans.Text = Loc.T("Enable manual fan control (advanced)");
             _manualFans.ForeColor = Theme.Text; _manualFans.Font = new Font("Segoe UI", 9.5f, FontStyle.Bold);
             _manualFans.AutoSize = true; _manualFans.Location = new Point(4, 6);
-            _manualFans.CheckedChanged += new EventHandler(ManualFansChanged);
+            _manualFans.CheckedChanged += ManualFansChanged;
             controlBar.Controls.Add(_manualFans);
 
             Button autoAll = MakeButton(Loc.T("Set ALL fans to Auto"), 4);

@@ -6,7 +6,7 @@ namespace KelvinPro;
 /// </summary>
 internal sealed class NavTabs : TabControl
 {
-    private const int WM_LBUTTONDOWN = 0x201, WM_LBUTTONDBLCLK = 0x203, WM_RBUTTONDOWN = 0x204;
+    internal const int WM_LBUTTONDOWN = 0x201, WM_LBUTTONDBLCLK = 0x203, WM_RBUTTONDOWN = 0x204;
 
     /// <summary>Each tab's header rectangle as drawn, by tab index.</summary>
     public readonly Dictionary<int, Rectangle> ItemRects = new Dictionary<int, Rectangle>();
